@@ -1,0 +1,14 @@
+namespace TUpdater.MainLibrary
+{
+    /// <summary>
+    /// Idle is first, so it is the default value of this enum.
+    /// </summary>
+    public enum TUpdaterSteps
+    {
+        Idle,
+        DownloadScriptFile,
+        DownloadReadmeFile,
+        DownloadUpdate,
+        ApplyUpdate
+    }
+}
