@@ -124,7 +124,7 @@ namespace TUpdater.MainLibrary.Tasks
             {
                 try
                 {
-                    Tools.RetryableFileCopy(currentFile, currentFile[..^3]);
+                    Tools.RetryableFileCopy(currentFile, currentFile[..^4]);
                 }
                 catch
                 {
