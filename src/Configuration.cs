@@ -35,7 +35,7 @@ namespace TUpdater
 			try
 			{
 				
-				StreamReader lReader = new StreamReader(ConfigFilePath);
+				using StreamReader lReader = new StreamReader(ConfigFilePath);
 				Console.WriteLine("Overture du fichier : " + ConfigFilePath);
 				
 				string lLine=lReader.ReadLine();
@@ -62,6 +62,7 @@ namespace TUpdater
 			}
 			catch(Exception )
 			{
+				enabled = false;
 			}
 		}
 	}

@@ -249,6 +249,19 @@ namespace TUpdater.Tests
             Assert.Equal(EnumTUpdaterTaskStatus.Error, applied.Status);
             Assert.Equal("ancien", File.ReadAllText(replaced));
             Assert.Equal([replaced], Directory.GetFiles(Path.GetDirectoryName(replaced)));
+
+            // Fichier verrouillé une fois remplacé : la sauvegarde non restaurée reste sur le disque.
+            manager = await CheckForUpdatesAsync();
+            manager.CurrentTempFilePath = ((TaskDownloadUpdateFile.TaskDownloadUpdateFileEventArgs)await RunStepAsync(manager, TUpdaterSteps.DownloadUpdate)).UpdateFile;
+            TaskCompletionSource<TaskEventArgs> completion = new();
+            FileStream locked = null;
+            await manager.DoTaskAsync(TUpdaterSteps.ApplyUpdate, (sender, e) => completion.TrySetResult(e),
+                (sender, e) => locked ??= e.BytesReceived > 10 ? new FileStream(replaced, FileMode.Open, FileAccess.Read, FileShare.Read) : null);
+            using (locked)
+            {
+                Assert.Equal(EnumTUpdaterTaskStatus.Error, (await completion.Task).Status);
+            }
+            Assert.Equal("ancien", File.ReadAllText(replaced + ".bak"));
         }
 
         [Fact]

@@ -30,7 +30,7 @@ namespace TUpdater.CommonLibrary
         {
             try
             {
-                StreamReader data_file = new(_configFilePath);
+                using StreamReader data_file = new(_configFilePath);
                 Console.WriteLine("Overture du fichier : " + _configFilePath);
 
                 string line;    // Recueil des lignes du fichier de config
@@ -56,7 +56,10 @@ namespace TUpdater.CommonLibrary
 
                 data_file.Close();
             }
-            catch { }
+            catch
+            {
+                Enabled = false;
+            }
         }
     }
 }

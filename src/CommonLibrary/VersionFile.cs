@@ -70,9 +70,6 @@ namespace TUpdater.CommonLibrary
                 XmlDocument xmlVersionFile = new();
                 xmlVersionFile.Load(_filePath);
 
-                // The document is already in memory, so the file is deleted before saving; if Save
-                // then fails, the file is left missing.
-                File.Delete(_filePath);
                 XmlNodeList nodes = xmlVersionFile.GetElementsByTagName(TAGNAME_SOFTWARE);
                 nodes[0].Attributes[ATTRIBUTNAME_CURRENTVERSION].InnerText = numVersion;
 

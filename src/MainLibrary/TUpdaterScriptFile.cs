@@ -38,7 +38,7 @@ namespace TUpdater.MainLibrary
 
         internal TUpdaterPackage GetUpdatePackage(string baseVersion)
         {
-            return _updatesList.Find(n => n.BaseVersion == baseVersion);
+            return _updatesList.Find(n => n.BaseVersion == baseVersion) ?? throw new TUpdaterException(Langue.ERR_SCRIPT, null);
         }
 
         public string[] GetLisOfAvailableUpdates(string fromVersion)

@@ -128,6 +128,8 @@ namespace TUpdater.MainLibrary.Tasks
                 }
                 catch
                 {
+                    // Sauvegarde non restaurée : elle reste sur le disque
+                    continue;
                 }
                 try
                 {
@@ -138,6 +140,8 @@ namespace TUpdater.MainLibrary.Tasks
                 {
                 }
             }
+            // Les sauvegardes restaurées sont supprimées, les autres ne doivent pas l'être
+            _backupList.Clear();
         }
 
         private void CleanupTempFiles()
@@ -146,6 +150,10 @@ namespace TUpdater.MainLibrary.Tasks
             try
             {
                 Directory.Delete(_tempPath, true);
+            }
+            catch (Exception) { }
+            try
+            {
                 File.Delete(_filePath);
                 foreach (string currentFile in _backupList)
                 {

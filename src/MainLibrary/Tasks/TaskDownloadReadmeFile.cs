@@ -33,8 +33,9 @@ namespace TUpdater.MainLibrary.Tasks
             TaskDownloadReadmeFileEventArgs taskEvent = new();
             try
             {
+                Uri uri = new(_filePath);
                 _tempFile = Path.GetTempFileName();
-                await HttpDownloader.DownloadFileAsync(new Uri(_filePath), _tempFile, DownloadProgressChanged);
+                await HttpDownloader.DownloadFileAsync(uri, _tempFile, DownloadProgressChanged);
                 taskEvent.ReadmeFile = _tempFile;
                 taskEvent.Status = EnumTUpdaterTaskStatus.Success;
 

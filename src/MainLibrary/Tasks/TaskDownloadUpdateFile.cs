@@ -34,8 +34,9 @@ namespace TUpdater.MainLibrary.Tasks
             TaskDownloadUpdateFileEventArgs taskEvent = new();
             try
             {
+                Uri uri = new(_filePath);
                 _tempFile = Path.GetTempFileName();
-                await HttpDownloader.DownloadFileAsync(new Uri(_filePath), _tempFile, DownloadProgressChanged);
+                await HttpDownloader.DownloadFileAsync(uri, _tempFile, DownloadProgressChanged);
                 taskEvent.UpdateFile = _tempFile;
                 taskEvent.Status = EnumTUpdaterTaskStatus.Success;
             }
