@@ -60,19 +60,19 @@ namespace TUpdater.Tests
         }
 
         // Une étape se termine avec son événement TaskCompleted, pas au retour de DoTaskAsync.
-        private static async Task<TaskEventArgs> RunStepAsync(TUpdaterManager manager, TUpdaterSteps step, List<TaskProgressChangedEventArgs> progress = null)
+        private static async Task<TaskEventArgs> RunStepAsync(TUpdaterManager manager, TUpdaterSteps step, TaskProgressEventHandler onProgress = null)
         {
             TaskCompletionSource<TaskEventArgs> completion = new();
-            await manager.DoTaskAsync(step, (sender, e) => completion.TrySetResult(e), (sender, e) => progress?.Add(e));
+            await manager.DoTaskAsync(step, (sender, e) => completion.TrySetResult(e), onProgress);
             Assert.Same(completion.Task, await Task.WhenAny(completion.Task, Task.Delay(TimeSpan.FromSeconds(30))));
             return completion.Task.Result;
         }
 
-        private static async Task<TaskApplyUpdateFile.TaskApplyUpdateFileEventArgs> DownloadAndApplyAsync(TUpdaterManager manager)
+        private static async Task<TaskApplyUpdateFile.TaskApplyUpdateFileEventArgs> DownloadAndApplyAsync(TUpdaterManager manager, TaskProgressEventHandler onApplyProgress = null)
         {
             TaskEventArgs download = await RunStepAsync(manager, TUpdaterSteps.DownloadUpdate);
             manager.CurrentTempFilePath = ((TaskDownloadUpdateFile.TaskDownloadUpdateFileEventArgs)download).UpdateFile;
-            return (TaskApplyUpdateFile.TaskApplyUpdateFileEventArgs)await RunStepAsync(manager, TUpdaterSteps.ApplyUpdate);
+            return (TaskApplyUpdateFile.TaskApplyUpdateFileEventArgs)await RunStepAsync(manager, TUpdaterSteps.ApplyUpdate, onApplyProgress);
         }
 
         [Fact]
@@ -107,7 +107,7 @@ namespace TUpdater.Tests
             TUpdaterManager manager = await CheckForUpdatesAsync();
             List<TaskProgressChangedEventArgs> progress = [];
 
-            TaskEventArgs result = await RunStepAsync(manager, TUpdaterSteps.DownloadUpdate, progress);
+            TaskEventArgs result = await RunStepAsync(manager, TUpdaterSteps.DownloadUpdate, (sender, e) => progress.Add(e));
 
             string updateFile = ((TaskDownloadUpdateFile.TaskDownloadUpdateFileEventArgs)result).UpdateFile;
             Assert.Equal(package, File.ReadAllBytes(updateFile));
@@ -251,16 +251,11 @@ namespace TUpdater.Tests
             Assert.Equal([replaced], Directory.GetFiles(Path.GetDirectoryName(replaced)));
 
             // Fichier verrouillé une fois remplacé : la sauvegarde non restaurée reste sur le disque.
-            manager = await CheckForUpdatesAsync();
-            manager.CurrentTempFilePath = ((TaskDownloadUpdateFile.TaskDownloadUpdateFileEventArgs)await RunStepAsync(manager, TUpdaterSteps.DownloadUpdate)).UpdateFile;
-            TaskCompletionSource<TaskEventArgs> completion = new();
             FileStream locked = null;
-            await manager.DoTaskAsync(TUpdaterSteps.ApplyUpdate, (sender, e) => completion.TrySetResult(e),
+            applied = await DownloadAndApplyAsync(await CheckForUpdatesAsync(),
                 (sender, e) => locked ??= e.BytesReceived > 10 ? new FileStream(replaced, FileMode.Open, FileAccess.Read, FileShare.Read) : null);
-            using (locked)
-            {
-                Assert.Equal(EnumTUpdaterTaskStatus.Error, (await completion.Task).Status);
-            }
+            locked?.Dispose();
+            Assert.Equal(EnumTUpdaterTaskStatus.Error, applied.Status);
             Assert.Equal("ancien", File.ReadAllText(replaced + ".bak"));
         }
 
