@@ -29,7 +29,7 @@ namespace TUpdater.MainLibrary
         public bool IsUpdateAvailable => _updateScriptFile.IsUpdateAvailable(CurrentVersion);
         public bool HasDoneUpdate { get; internal set; } = false;
         public int NbUpdateToTargetVersion => _updateScriptFile.GetNbUpdatesToVersion(CurrentVersion, TargetVersion);
-        public string[] AvailableUpdates => _updateScriptFile.GetLisOfAvailableUpdates(CurrentVersion);
+        public string[] AvailableUpdates => _updateScriptFile.GetListOfAvailableUpdates(CurrentVersion);
 
         /// <summary>
         /// Construit le gestionnaire d'updates

@@ -41,7 +41,7 @@ namespace TUpdater.MainLibrary
             return _updatesList.Find(n => n.BaseVersion == baseVersion) ?? throw new TUpdaterException(Langue.ERR_SCRIPT, null);
         }
 
-        public string[] GetLisOfAvailableUpdates(string fromVersion)
+        public string[] GetListOfAvailableUpdates(string fromVersion)
         {
             bool updateFound = false;
             List<string> listeOfUpdates = [];
