@@ -20,7 +20,7 @@ namespace TUpdater.MainLibrary.Tasks
         private readonly string _tempPath; // Répertoire d'extraction du zip, dans le répertoire temp
         private readonly string _filePath; // Fichier zip
         private readonly string _appPath; // Répertoire de l'application à mettre à jour 
-        private long _sourceDirSize; // Taille du répertoire à belblanchir
+        private long _sourceDirSize; // Taille du répertoire à copier
         private long _currentCopySize; // taille copiée, mise à jour dans la méthode récurrente copyFile
         private readonly string _targetVersion;
         private DateTime _startTime;
@@ -99,9 +99,9 @@ namespace TUpdater.MainLibrary.Tasks
                 args.Status = EnumTUpdaterTaskStatus.Error;
                 RollBack();
                 CleanupTempFiles();
-                if (e.Error is TUpdaterException)
+                if (e.Error is TUpdaterException updaterException)
                 {
-                    args.UserMessage = ((TUpdaterException)e.Error).UserMessage;
+                    args.UserMessage = updaterException.UserMessage;
                 }
             }
             OnTaskCompleted(args);
