@@ -44,7 +44,7 @@ namespace TUpdater.MainLibrary
         }
 
         /// <summary>
-        ///  DoStartJob
+        ///  Vérifie la connexion au serveur et lit le fichier de version
         /// </summary>
         public async Task InitializeAsync()
         {
@@ -130,7 +130,7 @@ namespace TUpdater.MainLibrary
             => _versionFile.UpdateCurrentVersion(updatedVersion);
 
         /// <summary>
-        ///  DowloadAndInstallVersion
+        ///  Exécute l'étape demandée
         /// </summary>
         public async Task DoTaskAsync(TUpdaterSteps step, TaskCompleteEventHandler onTaskComplete, TaskProgressEventHandler onTaskProgress)
         {
